@@ -1,0 +1,6 @@
+using System.Net.Http.Headers;
+
+
+namespace Server.Manager
+{
+}

@@ -1,0 +1,9 @@
+using Server.System;
+
+namespace Server.Service
+{
+    public class AwakeTestResp : Resp
+    {
+
+    }
+}

@@ -1,0 +1,35 @@
+using Server.System;
+using Newtonsoft.Json;
+
+namespace Server.Service
+{
+    public class DynamicData : AbstractService
+    {
+        DynamicDataReq req;
+
+        public override string Process()
+        {
+            var _1 = Statics.dynamicDataSQL.SelectName("test1");
+            var _2 = Statics.dynamicDataSQL.SelectName("test2");
+            return makeResp(_1, _2);
+        }
+
+        public override Protocol ProtocolValue() => Protocol.DynamicData;
+
+        public override Req Requst(string json)
+        {
+            req = JsonConvert.DeserializeObject<DynamicDataReq>(json);
+            return req;
+        }
+
+        private string makeResp(SQL.DynamicData data1, SQL.DynamicData data2)
+        {
+            DynamicDataResp resp = new DynamicDataResp();
+            resp.status = 200;
+            resp.data1 = data1;
+            resp.data2 = data2;
+
+            return resp.ToJson();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Server.System;
+
+namespace Server.Service
+{
+    public class NicknameChangeReq : Req
+    {
+        public string   uuid;
+        public string   newNickname;
+        public override bool IsReceivedAllField()
+        {
+            if (uuid == "")
+                return false;
+            
+            return true;
+        }
+    }
+}
