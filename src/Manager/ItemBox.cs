@@ -64,13 +64,15 @@ namespace Server.Manager
         private SQL.User user;
 
         /// <summary>
-        /// Only units and equipment are loaded from the database here. The four pending lists
-        /// always start empty.
+        /// Units, equipment, consumables and misc items are loaded from the database here. The four
+        /// pending lists always start empty.
         /// </summary>
         public ItemBox(SQL.User user) {
             this.user = user;
             _deckUnitInfo = Statics.deckUnitInfoSQL.SelectUid(user.id);
             _equipment = Statics.equipmentrSQL.SelectUid(user.id);
+            _consumableItem = Statics.consumableItemSQL.SelectUid(user.id);
+            _etcItem = Statics.etcItemSQL.SelectUid(user.id);
             addDeckUnitInfo = new List<DeckUnitInfo>();
             addEquipment = new List<Equipment>();
             addConsumableItem = new List<ConsumableItem>();
@@ -98,13 +100,15 @@ namespace Server.Manager
             }
             if (addConsumableItem.Count != 0)
             {
-                Statics.consumableItemSQL.Insert(addConsumableItem);
+                // 새 행은 추가되고, 이미 보유한 행은 수량이 갱신된다
+                Statics.consumableItemSQL.table.UpdateRange(addConsumableItem);
                 Statics.consumableItemSQL.SaveChanges();
                 addConsumableItem.Clear();
             }
             if (addEtcItem.Count != 0)
             {
-                Statics.etcItemSQL.Insert(addEtcItem);
+                // 새 행은 추가되고, 이미 보유한 행은 수량이 갱신된다
+                Statics.etcItemSQL.table.UpdateRange(addEtcItem);
                 Statics.etcItemSQL.SaveChanges();
                 addEtcItem.Clear();
             }
@@ -149,8 +153,8 @@ namespace Server.Manager
 
         /// <summary>
         /// Consumables stack by data id. If the id is already held, its count grows. For example,
-        /// holding 3 and adding 2 gives 5. The pending list is merged the same way, and the call
-        /// always returns true.
+        /// holding 3 and adding 2 gives 5. The pending list holds that same row once, so SaveSQL
+        /// inserts a new row or stores the raised count, and the call always returns true.
         /// </summary>
         public bool Add(ConsumableItem item) {
             var index = _consumableItem.FindIndex(n => n.consumable_item_data_id == item.consumable_item_data_id);
@@ -162,9 +166,7 @@ namespace Server.Manager
                 _consumableItem[index].count += item.count;
             }
             if (indexAdd == -1) {
-                addConsumableItem.Add(item);
-            } else {
-                addConsumableItem[indexAdd].count += item.count;
+                addConsumableItem.Add(index == -1 ? item : _consumableItem[index]);
             }
             return true;
         }
@@ -179,18 +181,15 @@ namespace Server.Manager
                     _consumableItem[index].count += item.count;
                 }
                 if (indexAdd == -1) {
-                    addConsumableItem.Add(item);
-                }
-                else {
-                    addConsumableItem[indexAdd].count += item.count;
+                    addConsumableItem.Add(index == -1 ? item : _consumableItem[index]);
                 }
             }
             return true;
         }
 
         /// <summary>
-        /// Misc items stack by etc_item_data_id, using the same merge as consumables, in both the
-        /// held list and the pending list.
+        /// Misc items stack by etc_item_data_id, using the same merge as consumables, with the held
+        /// row queued once in the pending list.
         /// </summary>
         public bool Add(EtcItem item) {
             var index = _etcItem.FindIndex(n => n.etc_item_data_id == item.etc_item_data_id);
@@ -202,10 +201,7 @@ namespace Server.Manager
                 _etcItem[index].count += item.count;
             }
             if (indexAdd == -1) {
-                addEtcItem.Add(item);
-            }
-            else {
-                addEtcItem[indexAdd].count += item.count;
+                addEtcItem.Add(index == -1 ? item : _etcItem[index]);
             }
             return true;
         }
@@ -220,10 +216,7 @@ namespace Server.Manager
                     _etcItem[index].count += item.count;
                 }
                 if (indexAdd == -1) {
-                    addEtcItem.Add(item);
-                }
-                else {
-                    addEtcItem[indexAdd].count += item.count;
+                    addEtcItem.Add(index == -1 ? item : _etcItem[index]);
                 }
             }
             return true;

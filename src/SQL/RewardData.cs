@@ -16,6 +16,17 @@ namespace Server.SQL
      * return_item = 보상 품목 고유번호 ex) 캐릭터 ID, 장비 ID 등
      * return_count = 보상의 갯수 ex) 골드 = 1000000개 등
      */
+    public enum eRewardItemType
+    {
+        gold = 1,
+        freecash = 2,
+        paycash = 3,
+        character = 4,
+        equipment = 5,
+        consumable = 6,
+        etc = 7
+    }
+
     public class RewardData
     {
         public long index { get; set; }

@@ -14,6 +14,13 @@ namespace Server.SQL
      * reward = 구매시 획득하는 Reward.index
      * 
      */
+    public enum eBuyType
+    {
+        gold = 1,
+        cash = 2,
+        money = 3
+    }
+
     public class ShopItemData
     {
         [Key]

@@ -43,9 +43,11 @@ namespace Server.Service
             var itemManager = new ItemManager(user);
             itemManager.addReward(shopItem.reward);
 
+            // SaveSQL 이 추가 목록을 비우므로 응답은 그 전에 목록을 복사해 둔다 (저장 후 DB 가 준 id 를 갖는다)
+            BuyShopItemResp resp = makeResp(user, itemManager);
             SaveSQL(itemManager);
 
-            return makeResp(user, itemManager);
+            return resp.ToJson();
         }
 
 
@@ -59,18 +61,18 @@ namespace Server.Service
         }
 
 
-        private string makeResp(User user, ItemManager itemManager)
+        private BuyShopItemResp makeResp(User user, ItemManager itemManager)
         {
             BuyShopItemResp resp = new BuyShopItemResp();
             resp.status = 200;
             resp.gold = user.gold;
             resp.cash = user.free_cash + user.pay_cash;
-            resp.deck_unit = itemManager.box.addDeckUnitInfo;
-            resp.equipment = itemManager.box.addEquipment;
-            resp.consumableItem = itemManager.box.addConsumableItem;
-            resp.etcItem = itemManager.box.addEtcItem;
+            resp.deck_unit = new List<DeckUnitInfo>(itemManager.box.addDeckUnitInfo);
+            resp.equipment = new List<Equipment>(itemManager.box.addEquipment);
+            resp.consumableItem = new List<ConsumableItem>(itemManager.box.addConsumableItem);
+            resp.etcItem = new List<EtcItem>(itemManager.box.addEtcItem);
 
-            return resp.ToJson();
+            return resp;
         }
 
 
