@@ -1,8 +1,9 @@
+using NLog;
 using Server.Git;
 using Server.HTML;
 using Server.System;
 
-NLog.LogManager.Setup().LoadConfiguration(config => config.ForLogger().FilterMinLevel(NLog.LogLevel.Info).WriteToConsole());
+LogManager.Setup().LoadConfiguration(config => config.ForLogger().FilterMinLevel(NLog.LogLevel.Info).WriteToConsole());
 
 var builder = WebApplication.CreateBuilder(args);
 Statics.Init(builder.Configuration);
