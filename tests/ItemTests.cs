@@ -67,6 +67,13 @@ public class ItemTests
         Assert.Equal(0, (long)off["deck_unit_info"]["equip0_id"]);
         Assert.All(Call("Login", new { mail = "", uuid })["equipment"], n => Assert.Equal(0, (long)n["equip_unit"]));
 
+        // 다른 유닛이 장착 중인 장비를 옮기면 원래 유닛의 슬롯이 비워진다
+        long otherOwnUnit = (long)user["deck_unit"][1]["id"];
+        Call("EquipChange", new { uuid, unit_id, equipment_id = first, is_equipment = true });
+        Call("EquipChange", new { uuid, unit_id = otherOwnUnit, equipment_id = first, is_equipment = true });
+        var units = Call("Login", new { mail = "", uuid })["deck_unit"];
+        Assert.Equal(new[] { 0, first }, units.Take(2).Select(n => (long)n["equip0_id"]));
+
         long otherUnit = (long)NewUser()["deck_unit"][0]["id"];
         Assert.Equal((int)Error.nodata, (int)Call("EquipChange", new { uuid, unit_id = otherUnit, equipment_id = first, is_equipment = true })["status"]);
         Assert.Equal((int)Error.nodata, (int)Call("EquipChange", new { uuid, unit_id, equipment_id = first + 1000000, is_equipment = true })["status"]);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO.Compression;
 using System.Text;
 using ClosedXML.Excel;
@@ -64,14 +65,24 @@ public class SyncTests
         using (var workbook = new XLWorkbook(Path.Combine(work, "GameData.xlsx")))
         {
             workbook.Worksheet("RandomRewardData").Cell(5, 3).Value = 75;
+            // 데이터 행이 없는 시트, 첫 열이 client 이고 index 가 첫 열이 아닌 시트 (빈 int 칸, 소수)
+            workbook.AddWorksheet("EmptyData").Cell(1, 1).InsertData(new[] { new[] { "index" }, new[] { "" }, new[] { "all" }, new[] { "long" } });
+            workbook.AddWorksheet("OrderData").Cell(1, 1).InsertData(new[] {
+                new object[] { "memo", "rate", "index", "amount" }, new object[] { "", "", "", "" },
+                new object[] { "client", "all", "all", "all" }, new object[] { "string", "float", "long", "int" },
+                new object[] { "a", 0.5, 1, null } });
             workbook.Save();
         }
         Run(work, "git", "commit", "-qam", "rate 75");
         Run(work, "git", "push", "-q", "origin", "main");
+        CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");   // 소수점이 쉼표인 서버
         Restart();
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.NotEqual(version, ProtocolProcessor.version);
         Assert.Equal(4, RemoteCommits());
         Assert.Equal(75, Scalar("SELECT rate FROM excel.randomrewarddata WHERE index = 1"));
+        Assert.Equal(0L, Scalar("SELECT count(*) FROM excel.emptydata"));
+        Assert.Equal(true, Scalar("SELECT rate = 0.5 AND amount IS NULL FROM excel.orderdata WHERE index = 1"));
 
         var downlode = Call("Downlode", new { version });
         Assert.Equal(ProtocolProcessor.version, (string)downlode["version"]);
@@ -79,5 +90,17 @@ public class SyncTests
         Assert.Contains("\"rate\":75", Decompress((string)downlode["data"]));
 
         Assert.Equal("", (string)Call("Downlode", new { version = ProtocolProcessor.version })["data"]);
+
+        // 잘못된 칸이 있는 통합 문서: excel 스키마는 이전 테이블을 그대로 둔다
+        Run(work, "git", "pull", "-q");
+        using (var workbook = new XLWorkbook(Path.Combine(work, "GameData.xlsx")))
+        {
+            workbook.Worksheet("OrderData").Cell(5, 4).Value = "x";
+            workbook.Save();
+        }
+        Run(work, "git", "commit", "-qam", "bad cell");
+        Run(work, "git", "push", "-q", "origin", "main");
+        Restart();
+        Assert.Equal(75, Scalar("SELECT rate FROM excel.randomrewarddata WHERE index = 1"));
     }
 }

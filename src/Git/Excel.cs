@@ -1,6 +1,7 @@
 using NLog;
 using Server.System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Text;
 
 namespace Server.Git
@@ -58,8 +59,8 @@ namespace Server.Git
         }
         /// <summary>
         /// GIT_ASKPASS is set to echo so that a credential prompt gets an answer at once instead of
-        /// blocking. Stdout is read fully before WaitForExit, which avoids a deadlock when the pipe
-        /// fills up.
+        /// blocking. Stdout and stderr are both read fully before WaitForExit, which avoids a deadlock
+        /// when a pipe fills up, and both are logged.
         /// </summary>
         private static void RepositorySet(string command, string workingDirectory) {
             ProcessStartInfo startInfo = new ProcessStartInfo {
@@ -78,9 +79,11 @@ namespace Server.Git
             using (Process process = new Process()) {
                 process.StartInfo = startInfo;
                 process.Start();
+                Task<string> error = process.StandardError.ReadToEndAsync();
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 logger.Info(output);
+                logger.Info(error.Result);
             }
         }
         void Push(string excel) {
@@ -225,12 +228,12 @@ namespace Server.Git
         /// </summary>
         public bool ExcelLoad(string path)
         {
-            Aspose.Cells.Workbook workbook = new Aspose.Cells.Workbook(_pathFile);
-            Aspose.Cells.WorksheetCollection worksheets = workbook.Worksheets;
             _sheets = new List<Sheet>();
 
             try
             {
+                Aspose.Cells.Workbook workbook = new Aspose.Cells.Workbook(_pathFile);
+                Aspose.Cells.WorksheetCollection worksheets = workbook.Worksheets;
                 for (int i = 0; i < worksheets.Count; i++)
                 {
                     List<string> variable = new List<string>();
@@ -282,7 +285,8 @@ namespace Server.Git
 
         /// <summary>
         /// Rebuilds the excel schema from scratch. Every table is dropped and then recreated from
-        /// the current sheets, and all CREATE and INSERT statements go out in one batch.
+        /// the current sheets, and all CREATE and INSERT statements go out in one batch, in the same
+        /// transaction as the drop.
         /// </summary>
         public void DataUpdate()
         {
@@ -291,6 +295,7 @@ namespace Server.Git
                 try
                 {
                     connection.Open();
+                    using var transaction = connection.BeginTransaction();
                     string queryPrefix = "CREATE TABLE excel.";
                     string InserPrefix = "INSERT INTO excel.";
                     StringBuilder query;
@@ -319,9 +324,14 @@ namespace Server.Git
                                 continue;
                             }
 
+                            // Every column after the first one emitted takes a leading comma.
+                            if (data.Length > 1)
+                            {
+                                table.Append(",");
+                                data.Append(", ");
+                            }
+
                             // A long column named "index" becomes an auto-increment primary key.
-                            // It is added without a leading comma, so it is expected to be the
-                            // first column.
                             if (sheets[i].type[j] == "long" && sheets[i].variable[j] == "index")
                             {
                                 table.Append("\"index\" SERIAL PRIMARY KEY");
@@ -329,12 +339,6 @@ namespace Server.Git
                             }
                             else
                             {
-                                if(j != 0)
-                                {
-                                    table.Append(",");           
-                                    data.Append(", ");         
-                                }
-
                                 switch (sheets[i].type[j])
                                 {
                                     case "int":
@@ -377,6 +381,8 @@ namespace Server.Git
 
                         var isF = true;
                         query.Append(table.ToString());
+                        // A sheet with no data rows gets its table and no INSERT.
+                        if (sheets[i].dicViewer.Count == 0) continue;
                         query.Append(InserPrefix);
                         query.Append(sheets[i].name);
                         query.Append(data.ToString());
@@ -385,6 +391,7 @@ namespace Server.Git
                             if (isF) isF = !isF;
                             else query.Append(", ");
                             query.Append("(");
+                            var isFirstValue = true;
                             var size = sheets[i].variable.Count;
                             for (int j = 0; j < size; ++j)
                             {
@@ -393,16 +400,16 @@ namespace Server.Git
                                     continue;
                                 }
 
-                                if (j != 0) {
-                                    query.Append(", ");           
-                                }
+                                if (isFirstValue) isFirstValue = false;
+                                else query.Append(", ");
                                 switch (sheets[i].type[j]) {
                                     case "int":
                                     case "long":
                                     case "enum":
                                     case "float":
                                     case "bool":
-                                        query.Append($"{disc.Value[sheets[i].variable[j]]}");
+                                        // An empty cell becomes NULL, and numbers use the invariant culture.
+                                        query.Append(Convert.ToString(disc.Value[sheets[i].variable[j]] ?? "NULL", CultureInfo.InvariantCulture));
                                         break;
                                     case "string":
                                     case "text":
@@ -428,12 +435,12 @@ namespace Server.Git
                         query.Append(";");
                     }
                     ExecuteNonQuery(connection, query.ToString());
+                    transaction.Commit();
                 }
                 catch (Exception ex)
                 {
-                    // Only the message is logged. Because the batch runs once at the end, a
-                    // failure while building it leaves the schema exactly as the earlier
-                    // drop-and-create left it.
+                    // Only the message is logged. The transaction is rolled back, so the schema
+                    // keeps the tables it had before the drop.
                     logger.Error("Error: " + ex.Message);
                 }
             }

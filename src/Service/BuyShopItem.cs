@@ -17,6 +17,7 @@ namespace Server.Service
         public override string Process()
         {
             var user = Statics.userSQL.SelectUuid(req.uuid);
+            if (user == null) throw new RuntimeException("Not User", Error.nodata);
             var shopItem = Statics.shopItemExcel.getShopItemData(req.shopItemIndex);
 
 

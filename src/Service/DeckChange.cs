@@ -16,6 +16,7 @@ namespace Server.Service
         public override string Process()
         {
             var user = Statics.userSQL.SelectUuid(req.uuid);
+            if (user == null) throw new RuntimeException("Not User", Error.nodata);
 
             var deck_info_list = Statics.deckInfoSQL.SelectUid(user.id);
             var deck_unit_list = Statics.deckUnitInfoSQL.SelectUid(user.id);

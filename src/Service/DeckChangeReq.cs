@@ -9,7 +9,7 @@ namespace Server.Service
         public long[]   deck_unit;
         public override bool IsReceivedAllField()
         {
-            if (uuid == "" || deck_id == 0 || deck_unit.Length != 9)
+            if (uuid == "" || deck_id == 0 || deck_unit == null || deck_unit.Length != 9)
                 return false;
             
             return true;

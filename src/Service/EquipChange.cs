@@ -17,6 +17,7 @@ namespace Server.Service
         public override string Process()
         {
             var user = Statics.userSQL.SelectUuid(req.uuid);
+            if (user == null) throw new RuntimeException("Not User", Error.nodata);
 
             var item = Statics.equipmentrSQL.SelectItem(user.id, req.equipment_id);
             var unit = Statics.deckUnitInfoSQL.SelectItem(user.id, req.unit_id);
@@ -32,6 +33,18 @@ namespace Server.Service
 
             if (req.is_equipment)
             {
+                // 다른 유닛이 장착 중인 장비면 그 유닛의 슬롯을 먼저 비운다
+                if (item.equip_unit != 0 && item.equip_unit != unit.id)
+                {
+                    var before = Statics.deckUnitInfoSQL.SelectItem(user.id, item.equip_unit);
+                    if (before.equip0_id == item.id) before.equip0_id = 0;
+                    if (before.equip1_id == item.id) before.equip1_id = 0;
+                    if (before.equip2_id == item.id) before.equip2_id = 0;
+                    if (before.equip3_id == item.id) before.equip3_id = 0;
+                    if (before.equip4_id == item.id) before.equip4_id = 0;
+                    if (before.equip5_id == item.id) before.equip5_id = 0;
+                    Statics.deckUnitInfoSQL.Update(before);
+                }
                 switch(equipmentData.part)
                 {
                     case 0:
@@ -95,6 +108,8 @@ namespace Server.Service
             }
             else
             {
+                // 이 유닛에 장착되지 않은 장비는 해제할 수 없다
+                if (item.equip_unit != unit.id) throw new RuntimeException("Not Equip", Error.nodata);
                 item.equip_unit = 0;
                 switch (equipmentData.part)
                 {

@@ -17,6 +17,7 @@ namespace Server.Service
         public override string Process()
         {
             var user = Statics.userSQL.SelectUuid(req.uuid);
+            if (user == null) throw new RuntimeException("Not User", Error.nodata);
             var nkName = req.newNickname;
             var nkNameAllow = @"^[가-힣a-zA-Z0-9\s]*$";
             var defaulknk = Statics.dynamicDataSQL.SelectName("defaultNick").value;

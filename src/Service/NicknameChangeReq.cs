@@ -8,7 +8,7 @@ namespace Server.Service
         public string   newNickname;
         public override bool IsReceivedAllField()
         {
-            if (uuid == "")
+            if (uuid == "" || newNickname == null)
                 return false;
             
             return true;
