@@ -75,9 +75,10 @@ public class SyncTests
         }
         Run(work, "git", "commit", "-qam", "rate 75");
         Run(work, "git", "push", "-q", "origin", "main");
+        var culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");   // 소수점이 쉼표인 서버
-        Restart();
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        try { Restart(); }
+        finally { CultureInfo.CurrentCulture = culture; }
         Assert.NotEqual(version, ProtocolProcessor.version);
         Assert.Equal(4, RemoteCommits());
         Assert.Equal(75, Scalar("SELECT rate FROM excel.randomrewarddata WHERE index = 1"));
