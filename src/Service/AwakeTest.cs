@@ -15,7 +15,7 @@ namespace Server.Service
 
         public override Protocol ProtocolValue() => Protocol.Test;
 
-        public override Req Requst(string json)
+        public override Req Request(string json)
         {
             req = JsonConvert.DeserializeObject<AwakeTestReq>(json);
             return req;

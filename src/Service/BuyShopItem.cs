@@ -55,7 +55,7 @@ namespace Server.Service
         public override Protocol ProtocolValue() => Protocol.BuyShopItem;
 
 
-        public override Req Requst(string json)
+        public override Req Request(string json)
         {
             req = Newtonsoft.Json.JsonConvert.DeserializeObject<BuyShopItemReq>(json);
             return req;

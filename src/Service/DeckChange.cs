@@ -77,7 +77,7 @@ namespace Server.Service
 
         public override Protocol ProtocolValue() => Protocol.DeckChange;
 
-        public override Req Requst(string json)
+        public override Req Request(string json)
         {
             req = Newtonsoft.Json.JsonConvert.DeserializeObject<DeckChangeReq>(json);
             return req;

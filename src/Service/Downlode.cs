@@ -19,7 +19,7 @@ namespace Server.Service
 
         public override Protocol ProtocolValue() => Protocol.Downlode;
 
-        public override Req Requst(string json)
+        public override Req Request(string json)
         {
             req = JsonConvert.DeserializeObject<DownlodeReq>(json);
             return req;

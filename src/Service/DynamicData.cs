@@ -16,7 +16,7 @@ namespace Server.Service
 
         public override Protocol ProtocolValue() => Protocol.DynamicData;
 
-        public override Req Requst(string json)
+        public override Req Request(string json)
         {
             req = JsonConvert.DeserializeObject<DynamicDataReq>(json);
             return req;

@@ -144,7 +144,7 @@ namespace Server.Service
 
         public override Protocol ProtocolValue() => Protocol.EquipChange;
 
-        public override Req Requst(string json)
+        public override Req Request(string json)
         {
             req = Newtonsoft.Json.JsonConvert.DeserializeObject<EquipChangeReq>(json);
             return req;

@@ -96,7 +96,7 @@ namespace Server.Service
 
         public override Protocol ProtocolValue() => Protocol.Login;
 
-        public override Req Requst(string json)
+        public override Req Request(string json)
         {
             req = JsonConvert.DeserializeObject<LoginReq>(json);
             return req;

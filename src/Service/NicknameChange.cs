@@ -49,7 +49,7 @@ namespace Server.Service
 
         public override Protocol ProtocolValue() => Protocol.NicknameChange;
 
-        public override Req Requst(string json)
+        public override Req Request(string json)
         {
             req = Newtonsoft.Json.JsonConvert.DeserializeObject<NicknameChangeReq>(json);
             return req;

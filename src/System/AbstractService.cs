@@ -4,14 +4,14 @@ namespace Server.System
 {
     /// <summary>
     /// One service per protocol. ProtocolProcessor makes a new object for each request, calls
-    /// Requst with the posted JSON, checks IsReceivedAllField on the request it returns, then
+    /// Request with the posted JSON, checks IsReceivedAllField on the request it returns, then
     /// calls Process for the answer.
     /// </summary>
     public abstract class AbstractService
     {
         public abstract string Process();
         public abstract Protocol ProtocolValue();
-        public abstract Req Requst(string json);
+        public abstract Req Request(string json);
     }
 
     public abstract class Req

@@ -39,7 +39,7 @@ namespace Server.System
                 AbstractService service = create();
                 try
                 {
-                    if (!service.Requst(json).IsReceivedAllField())
+                    if (!service.Request(json).IsReceivedAllField())
                         throw new RuntimeException("Not received all field", Error.errordata);
                     return service.Process();
                 }
