@@ -70,7 +70,7 @@ namespace Server.Manager
         public ItemBox(SQL.User user) {
             this.user = user;
             _deckUnitInfo = Statics.deckUnitInfoSQL.SelectUid(user.id);
-            _equipment = Statics.equipmentrSQL.SelectUid(user.id);
+            _equipment = Statics.equipmentSQL.SelectUid(user.id);
             _consumableItem = Statics.consumableItemSQL.SelectUid(user.id);
             _etcItem = Statics.etcItemSQL.SelectUid(user.id);
             addDeckUnitInfo = new List<DeckUnitInfo>();
@@ -94,8 +94,8 @@ namespace Server.Manager
             }
             if (addEquipment.Count != 0)
             {
-                Statics.equipmentrSQL.Insert(addEquipment);
-                Statics.equipmentrSQL.SaveChanges();
+                Statics.equipmentSQL.Insert(addEquipment);
+                Statics.equipmentSQL.SaveChanges();
                 addEquipment.Clear();
             }
             if (addConsumableItem.Count != 0)

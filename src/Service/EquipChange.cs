@@ -10,7 +10,7 @@ namespace Server.Service
 
         void SaveSQL()
         {
-            Statics.equipmentrSQL.SaveChanges();
+            Statics.equipmentSQL.SaveChanges();
             Statics.deckUnitInfoSQL.SaveChanges();
         }
 
@@ -19,7 +19,7 @@ namespace Server.Service
             var user = Statics.userSQL.SelectUuid(req.uuid);
             if (user == null) throw new RuntimeException("Not User", Error.nodata);
 
-            var item = Statics.equipmentrSQL.SelectItem(user.id, req.equipment_id);
+            var item = Statics.equipmentSQL.SelectItem(user.id, req.equipment_id);
             var unit = Statics.deckUnitInfoSQL.SelectItem(user.id, req.unit_id);
             Equipment unEquip = null;
 
@@ -50,54 +50,54 @@ namespace Server.Service
                     case 0:
                         if (unit.equip0_id != 0)
                         {
-                            unEquip = Statics.equipmentrSQL.SelectItem(user.id, unit.equip0_id);
+                            unEquip = Statics.equipmentSQL.SelectItem(user.id, unit.equip0_id);
                             unEquip.equip_unit = 0;
-                            Statics.equipmentrSQL.Update(unEquip);
+                            Statics.equipmentSQL.Update(unEquip);
                         }
                         unit.equip0_id = item.id;
                         break;
                     case 1:
                         if (unit.equip1_id != 0)
                         {
-                            unEquip = Statics.equipmentrSQL.SelectItem(user.id, unit.equip1_id);
+                            unEquip = Statics.equipmentSQL.SelectItem(user.id, unit.equip1_id);
                             unEquip.equip_unit = 0;
-                            Statics.equipmentrSQL.Update(unEquip);
+                            Statics.equipmentSQL.Update(unEquip);
                         }
                         unit.equip1_id = item.id;
                         break;
                     case 2:
                         if (unit.equip2_id != 0)
                         {
-                            unEquip = Statics.equipmentrSQL.SelectItem(user.id, unit.equip2_id);
+                            unEquip = Statics.equipmentSQL.SelectItem(user.id, unit.equip2_id);
                             unEquip.equip_unit = 0;
-                            Statics.equipmentrSQL.Update(unEquip);
+                            Statics.equipmentSQL.Update(unEquip);
                         }
                         unit.equip2_id = item.id;
                         break;
                     case 3:
                         if (unit.equip3_id != 0)
                         {
-                            unEquip = Statics.equipmentrSQL.SelectItem(user.id, unit.equip3_id);
+                            unEquip = Statics.equipmentSQL.SelectItem(user.id, unit.equip3_id);
                             unEquip.equip_unit = 0;
-                            Statics.equipmentrSQL.Update(unEquip);
+                            Statics.equipmentSQL.Update(unEquip);
                         }
                         unit.equip3_id = item.id;
                         break;
                     case 4:
                         if (unit.equip4_id != 0)
                         {
-                            unEquip = Statics.equipmentrSQL.SelectItem(user.id, unit.equip4_id);
+                            unEquip = Statics.equipmentSQL.SelectItem(user.id, unit.equip4_id);
                             unEquip.equip_unit = 0;
-                            Statics.equipmentrSQL.Update(unEquip);
+                            Statics.equipmentSQL.Update(unEquip);
                         }
                         unit.equip4_id = item.id;
                         break;
                     case 5:
                         if (unit.equip5_id != 0)
                         {
-                            unEquip = Statics.equipmentrSQL.SelectItem(user.id, unit.equip5_id);
+                            unEquip = Statics.equipmentSQL.SelectItem(user.id, unit.equip5_id);
                             unEquip.equip_unit = 0;
-                            Statics.equipmentrSQL.Update(unEquip);
+                            Statics.equipmentSQL.Update(unEquip);
                         }
                         unit.equip5_id = item.id;
                         break;
@@ -135,7 +135,7 @@ namespace Server.Service
                 }
             }
 
-            Statics.equipmentrSQL.Update(item);
+            Statics.equipmentSQL.Update(item);
             Statics.deckUnitInfoSQL.Update(unit);
             
 

@@ -13,7 +13,7 @@ namespace Server.System
         public static DynamicDataSQL dynamicDataSQL = new DynamicDataSQL();
         public static DeckInfoSQL deckInfoSQL = new DeckInfoSQL();
         public static DeckUnitInfoSQL deckUnitInfoSQL = new DeckUnitInfoSQL();
-        public static EquipmentSQL equipmentrSQL = new EquipmentSQL();
+        public static EquipmentSQL equipmentSQL = new EquipmentSQL();
         public static ConsumableItemSQL consumableItemSQL = new ConsumableItemSQL();
         public static EtcItemSQL etcItemSQL = new EtcItemSQL();
 
