@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Server.Git;
-using static NLog.LayoutRenderers.Wrappers.ReplaceLayoutRendererWrapper;
 
 namespace Server.Service
 {
@@ -16,10 +15,10 @@ namespace Server.Service
 
         public override string Process()
         {
-            var user = new User();
+            User user;
             var dynamic_data_list = Statics.dynamicDataSQL.Select();
                 List<DeckInfo> deckInfo = null;
-                ItemManager? itemBox = null;
+                ItemManager itemManager = null;
 
             if (req.uuid == "")
             {
@@ -27,7 +26,7 @@ namespace Server.Service
                 if (user != null)
                 {
                     deckInfo = Statics.deckInfoSQL.SelectUid(user.id);
-                    itemBox = new ItemManager(user);
+                    itemManager = new ItemManager(user);
                 }
 
 
@@ -41,7 +40,7 @@ namespace Server.Service
                     throw new RuntimeException("Not User", Error.nodata);
                 }
                 deckInfo = Statics.deckInfoSQL.SelectUid(user.id);
-                itemBox = new ItemManager(user);
+                itemManager = new ItemManager(user);
 
             }
             
@@ -58,40 +57,40 @@ namespace Server.Service
                 user.uuid = Guid.NewGuid().ToString();
                 user.nickname = Statics.dynamicDataSQL.SelectName("defaultNick").value;
                 Statics.userSQL.Insert(user);
-                itemBox = new ItemManager(user);
+                itemManager = new ItemManager(user);
 
                 //기본 지급 유닛
-                itemBox.addUnit(100001);
-                itemBox.addUnit(100002);
-                itemBox.addUnit(100003);
-                itemBox.addUnit(100004);
-                itemBox.addUnit(100005);
-                itemBox.addUnit(100006);
-                itemBox.addUnit(100007);
-                itemBox.addUnit(100008);
-                itemBox.addUnit(100009);
+                itemManager.addUnit(100001);
+                itemManager.addUnit(100002);
+                itemManager.addUnit(100003);
+                itemManager.addUnit(100004);
+                itemManager.addUnit(100005);
+                itemManager.addUnit(100006);
+                itemManager.addUnit(100007);
+                itemManager.addUnit(100008);
+                itemManager.addUnit(100009);
 
-                itemBox.box.SaveSQL();
+                itemManager.box.SaveSQL();
 
                 DeckInfo deck_info = new DeckInfo();
                 deck_info.user_id = user.id;
                 deck_info.deck_type = 1;
-                deck_info.deck_unit0_id = itemBox.box.deckUnitInfo[0].id;
-                deck_info.deck_unit1_id = itemBox.box.deckUnitInfo[1].id;
-                deck_info.deck_unit2_id = itemBox.box.deckUnitInfo[2].id;
-                deck_info.deck_unit3_id = itemBox.box.deckUnitInfo[3].id;
-                deck_info.deck_unit4_id = itemBox.box.deckUnitInfo[4].id;
-                deck_info.deck_unit5_id = itemBox.box.deckUnitInfo[5].id;
-                deck_info.deck_unit6_id = itemBox.box.deckUnitInfo[6].id;
-                deck_info.deck_unit7_id = itemBox.box.deckUnitInfo[7].id;
-                deck_info.deck_unit8_id = itemBox.box.deckUnitInfo[8].id;
+                deck_info.deck_unit0_id = itemManager.box.deckUnitInfo[0].id;
+                deck_info.deck_unit1_id = itemManager.box.deckUnitInfo[1].id;
+                deck_info.deck_unit2_id = itemManager.box.deckUnitInfo[2].id;
+                deck_info.deck_unit3_id = itemManager.box.deckUnitInfo[3].id;
+                deck_info.deck_unit4_id = itemManager.box.deckUnitInfo[4].id;
+                deck_info.deck_unit5_id = itemManager.box.deckUnitInfo[5].id;
+                deck_info.deck_unit6_id = itemManager.box.deckUnitInfo[6].id;
+                deck_info.deck_unit7_id = itemManager.box.deckUnitInfo[7].id;
+                deck_info.deck_unit8_id = itemManager.box.deckUnitInfo[8].id;
 
                 Statics.deckInfoSQL.Insert(deck_info);
                 deckInfo = new List<DeckInfo> { deck_info };
             }
 
 
-            return makeResp(user, dynamic_data_list, deckInfo,itemBox);
+            return makeResp(user, dynamic_data_list, deckInfo, itemManager);
         }
 
         public override Protocol ProtocolValue() => Protocol.Login;
