@@ -9,9 +9,9 @@ namespace Server.Service
 
         public override string Process()
         {
-            var _1 = Statics.dynamicDataSQL.SelectName("test1");
-            var _2 = Statics.dynamicDataSQL.SelectName("test2");
-            return makeResp(_1, _2);
+            var test1 = Statics.dynamicDataSQL.SelectName("test1");
+            var test2 = Statics.dynamicDataSQL.SelectName("test2");
+            return makeResp(test1, test2);
         }
 
         public override Protocol ProtocolValue() => Protocol.DynamicData;

@@ -18,31 +18,31 @@ namespace Server.Service
         {
             var user = Statics.userSQL.SelectUuid(req.uuid);
             if (user == null) throw new RuntimeException("Not User", Error.nodata);
-            var nkName = req.newNickname;
-            var nkNameAllow = @"^[가-힣a-zA-Z0-9\s]*$";
-            var defaulknk = Statics.dynamicDataSQL.SelectName("defaultNick").value;
+            var newNickname = req.newNickname;
+            var nicknamePattern = @"^[가-힣a-zA-Z0-9\s]*$";
+            var defaultNickname = Statics.dynamicDataSQL.SelectName("defaultNick").value;
 
             int cashCost = 0;
 
-            if(nkName == defaulknk)
+            if(newNickname == defaultNickname)
             {
                 throw new RuntimeException("Duplicate nickname", Error.errordata);
             }
 
-            if (!(Regex.IsMatch(nkName, nkNameAllow) && 2 <= nkName.Length && nkName.Length <= 16) || user.nickname == nkName)
+            if (!(Regex.IsMatch(newNickname, nicknamePattern) && 2 <= newNickname.Length && newNickname.Length <= 16) || user.nickname == newNickname)
             {
                 throw new RuntimeException("Nickname not allowed", Error.errordata);
             }
-            if(user.nickname == defaulknk)
+            if(user.nickname == defaultNickname)
                 cashCost = 0;
             else
                 cashCost = int.Parse(Statics.dynamicDataSQL.SelectName("nicknameCash").value); 
 
             if (!user.buyCash(cashCost))
             {
-                throw new RuntimeException("Cache shortage", Error.nogold);
+                throw new RuntimeException("Cash shortage", Error.nogold);
             }
-            user.nickname = nkName;
+            user.nickname = newNickname;
 
             return makeResp(user);
         }
