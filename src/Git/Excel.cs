@@ -51,18 +51,18 @@ namespace Server.Git
         void Pull() {
             if (!Directory.Exists(_repositoryPath)) {
                 Directory.CreateDirectory(_repositoryPath);
-                RepositorySet("clone \"" + Statics.remoteUrl + "\" \"" + _repositoryPath + "\"", null);
-                RepositorySet("branch -m main", _repositoryPath);
-                RepositorySet("branch --set-upstream-to=origin/main main", _repositoryPath);
+                RunGit("clone \"" + Statics.remoteUrl + "\" \"" + _repositoryPath + "\"", null);
+                RunGit("branch -m main", _repositoryPath);
+                RunGit("branch --set-upstream-to=origin/main main", _repositoryPath);
             }
-            RepositorySet("pull", _repositoryPath);
+            RunGit("pull", _repositoryPath);
         }
         /// <summary>
         /// GIT_ASKPASS is set to echo so that a credential prompt gets an answer at once instead of
         /// blocking. Stdout and stderr are both read fully before WaitForExit, which avoids a deadlock
         /// when a pipe fills up, and both are logged.
         /// </summary>
-        private static void RepositorySet(string command, string workingDirectory) {
+        private static void RunGit(string command, string workingDirectory) {
             ProcessStartInfo startInfo = new ProcessStartInfo {
                 FileName = "git",                 
                 Arguments = command,         
@@ -113,9 +113,9 @@ namespace Server.Git
                 logger.Info("Update version : " + ProtocolProcessor.version);
             }
 
-            RepositorySet("add .", repositoryPath);
-            RepositorySet("commit -m \"update excel data\"", repositoryPath);
-            RepositorySet("push origin main", repositoryPath);
+            RunGit("add .", repositoryPath);
+            RunGit("commit -m \"update excel data\"", repositoryPath);
+            RunGit("push origin main", repositoryPath);
         }
 
         /// <summary>
@@ -152,8 +152,7 @@ namespace Server.Git
         }
 
         public void DataSet() {
-            int index = -1;
-            index = sheets.FindIndex(n => n.name == Statics.equipmentExcel.sheetName);
+            int index = sheets.FindIndex(n => n.name == Statics.equipmentExcel.sheetName);
             if (index != -1) Statics.equipmentExcel.init(sheets[index]);
 
             index = sheets.FindIndex(n => n.name == Statics.randomRewardExcel.sheetName);
@@ -198,7 +197,7 @@ namespace Server.Git
         /// </summary>
         public Sheet(Sheet sheet)
         {
-            _name = new string(sheet.name.AsSpan());
+            _name = sheet.name;
             _variable = new List<string>(sheet.variable);
             _dataEnum = new List<string>(sheet.dataEnum);
             _type = new List<string>(sheet.type);
@@ -244,7 +243,7 @@ namespace Server.Git
                     int rows = worksheet.Cells.MaxDataRow;
                     int columns = worksheet.Cells.MaxDataColumn;
                     for (int j = 0; j <= columns; j++) {
-                        variable.Add(((string)worksheet.Cells[0, j].Value));
+                        variable.Add((string)worksheet.Cells[0, j].Value);
                         type.Add(((string)worksheet.Cells[3, j].Value).ToLower());
                         dataEnum.Add(((string)worksheet.Cells[2, j].Value).ToLower());
                     }
@@ -296,12 +295,11 @@ namespace Server.Git
                 {
                     connection.Open();
                     using var transaction = connection.BeginTransaction();
-                    string queryPrefix = "CREATE TABLE excel.";
-                    string InserPrefix = "INSERT INTO excel.";
+                    string createPrefix = "CREATE TABLE excel.";
+                    string insertPrefix = "INSERT INTO excel.";
                     StringBuilder query;
                     StringBuilder table;
                     StringBuilder data;
-                    data = new StringBuilder();
 
                     ExecuteNonQuery(connection, "DROP SCHEMA excel CASCADE;CREATE SCHEMA excel AUTHORIZATION manager;");
 
@@ -314,7 +312,7 @@ namespace Server.Git
 
 
 
-                        table.Append(queryPrefix);          
+                        table.Append(createPrefix);          
                         table.Append(sheets[i].name);       
                         table.Append("(");                  
                         for (int j = 0; j < sheets[i].variable.Count; j++)
@@ -379,16 +377,16 @@ namespace Server.Git
                         table.Append(");\n");
                         data.Append(") VALUES ");
 
-                        var isF = true;
+                        var isFirstRow = true;
                         query.Append(table.ToString());
                         // A sheet with no data rows gets its table and no INSERT.
                         if (sheets[i].dicViewer.Count == 0) continue;
-                        query.Append(InserPrefix);
+                        query.Append(insertPrefix);
                         query.Append(sheets[i].name);
                         query.Append(data.ToString());
-                        foreach (var disc in sheets[i].dicViewer)
+                        foreach (var row in sheets[i].dicViewer)
                         {
-                            if (isF) isF = !isF;
+                            if (isFirstRow) isFirstRow = false;
                             else query.Append(", ");
                             query.Append("(");
                             var isFirstValue = true;
@@ -409,7 +407,7 @@ namespace Server.Git
                                     case "float":
                                     case "bool":
                                         // An empty cell becomes NULL, and numbers use the invariant culture.
-                                        query.Append(Convert.ToString(disc.Value[sheets[i].variable[j]] ?? "NULL", CultureInfo.InvariantCulture));
+                                        query.Append(Convert.ToString(row.Value[sheets[i].variable[j]] ?? "NULL", CultureInfo.InvariantCulture));
                                         break;
                                     case "string":
                                     case "text":
@@ -417,13 +415,13 @@ namespace Server.Git
                                         // Text values are single-quoted, with inner quotes
                                         // doubled. For example, O'Neil becomes 'O''Neil'. A null
                                         // cell becomes ''.
-                                        query.Append($"'{disc.Value[sheets[i].variable[j]]?.ToString()?.Replace("'", "''")}'");
+                                        query.Append($"'{row.Value[sheets[i].variable[j]]?.ToString()?.Replace("'", "''")}'");
                                         break;
                                     case "time":
                                         // Times are written to second precision. A cell that does
                                         // not hold a DateTime throws here, and the whole update is
                                         // then logged and dropped.
-                                        query.Append($"'{((DateTime)disc.Value[sheets[i].variable[j]]).ToString("yyyy-MM-dd HH:mm:ss")}'");
+                                        query.Append($"'{((DateTime)row.Value[sheets[i].variable[j]]).ToString("yyyy-MM-dd HH:mm:ss")}'");
                                         break;
                                     default:
                                         logger.Error("unknown data value " + sheets[i].type[j]);
