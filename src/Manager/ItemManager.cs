@@ -60,7 +60,7 @@ namespace Server.Manager
                         Equipment equipment = new Equipment();
                         equipment.user_id = user.id;
                         equipment.equip_unit = 0;
-                        equipment.rand_stats = (int)rnd.Next(5);
+                        equipment.rand_stats = rnd.Next(5);
                         equipment.equipment_data_id = rewardData.return_item;
                         this.box.Add(equipment);
                     }

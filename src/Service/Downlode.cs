@@ -1,8 +1,5 @@
-using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Newtonsoft.Json;
 using Server.System;
-using Server.Service;
-using static Server.System.ProtocolProcessor;
 
 namespace Server.Service
 {
