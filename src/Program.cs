@@ -19,7 +19,7 @@ app.MapPost("/{protocol}", async (string protocol, HttpRequest request) =>
     string answer = ProtocolProcessor.Receive(protocol, json);
     return answer == null ? Results.NotFound() : Results.Content(answer, "application/json");
 });
-app.MapGet("/spin", Spin.Main);
+app.MapGet("/spin", Spin.Page);
 app.MapPost("/spin/random", Spin.Random);
 
 app.Run();

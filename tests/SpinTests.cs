@@ -18,7 +18,7 @@ public class SpinTests
     [Fact]
     public async Task Spin_serves_the_page_and_echoes_the_choice_encoded()
     {
-        Assert.Contains("action='/spin/random'", await Answer(Spin.Main, new DefaultHttpContext()));
+        Assert.Contains("action='/spin/random'", await Answer(Spin.Page, new DefaultHttpContext()));
 
         var post = new DefaultHttpContext();
         post.Request.Method = "POST";

@@ -128,7 +128,7 @@ namespace Server.HTML
         /// <summary>
         /// Sends the same fixed page to every request.
         /// </summary>
-        public static async Task Main(HttpContext context) {
+        public static async Task Page(HttpContext context) {
             await context.Response.WriteAsync(html);
         }
 
