@@ -217,7 +217,7 @@ namespace Server.Git
             else _pathFile = path + "\\" + file;
         }
 
-        public bool Play() {
+        public bool Load() {
             return ExcelLoad(_pathFile);
         }
 

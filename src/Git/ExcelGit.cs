@@ -20,7 +20,7 @@ namespace Server.Git
             foreach (string file in GetFiles(repositoryPath, ".xlsx").OrderBy(n => n, StringComparer.Ordinal))
             {
                 ExcelManager excelManager = new ExcelManager(file);
-                if (excelManager.Play()) sheets.AddRange(excelManager.sheets);
+                if (excelManager.Load()) sheets.AddRange(excelManager.sheets);
             }
 
             string excel = JsonConvert.SerializeObject(sheets);

@@ -8,10 +8,10 @@ namespace Server.Service
     {
         BuyShopItemReq req;
 
-        void SaveSQL(ItemManager item)
+        void SaveSQL(ItemManager itemManager)
         {
             Statics.userSQL.SaveChanges();
-            item.box.SaveSQL();
+            itemManager.box.SaveSQL();
         }
 
         public override string Process()
